@@ -77,12 +77,13 @@ public class BoxBase : MonoBehaviour {
     }
 
     void OnTriggerEnter2D(Collider2D coll) {
-		// Reaching Bottom1 counts as a tap at size 0 in auto play. Otherwise an untouched box here
+		// Reaching Bottom1 counts as a tap at size 0, released at once, in auto play. Otherwise an untouched box here
 		// leads to game over.
 		if (coll.gameObject.name.Equals ("Bottom1")) {
 			if(GameConfig.AUTO_PLAY){
 				touchedBox(0, gameController.boxsContainer.transform.position.y);
                 isPlaying = true;
+                touchEnd();
             }else{
 				checkGameOver();
 			}
@@ -375,6 +376,7 @@ public class BoxBase : MonoBehaviour {
 		isTouched = false;
 		canCheckSpeed = true;
 		isCalculateScore = false;
+		maxSizeTouchY = 0f;
 		canTouchLong = false;
         anim.Play("BoxInit");
 	}

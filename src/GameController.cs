@@ -775,13 +775,12 @@ public class GameController : MonoBehaviour
         }
         buttonStart.SetActive(true);
         currentTimeMusic = 0;
-        // -1 means no tile seen yet, so the first tile in use sets minPosY whether it was touched
-        // or not.
+        // -1 means no untouched tile seen yet.
         float minPosY = -1;
         ArrayList removeBoxs = new ArrayList();
         foreach (GameObject boxObj in boxSquarePool.listInUse)
         {
-            if (minPosY == -1 || (!boxObj.GetComponent<BoxBase>().isTouched && boxObj.transform.position.y < minPosY))
+            if (!boxObj.GetComponent<BoxBase>().isTouched && (minPosY == -1 || boxObj.transform.position.y < minPosY))
             {
                 minPosY = boxObj.transform.position.y;
             }
@@ -802,7 +801,7 @@ public class GameController : MonoBehaviour
         ArrayList removeBoxLong = new ArrayList();
         foreach (GameObject boxObj in boxSquareLongPool.listInUse)
         {
-            if (minPosY == -1 || (!boxObj.GetComponent<BoxBase>().isTouched && boxObj.transform.position.y < minPosY))
+            if (!boxObj.GetComponent<BoxBase>().isTouched && (minPosY == -1 || boxObj.transform.position.y < minPosY))
             {
                 minPosY = boxObj.transform.position.y;
             }
@@ -850,6 +849,8 @@ public class GameController : MonoBehaviour
 
     public void loadOldGame()
     {
+        buttonStart.SetActive(true);
+        currentTimeMusic = 0;
     }
 
 

@@ -166,7 +166,7 @@ public class MainUI : MonoBehaviour
 
 	public static void openStore()
 	{
-		Application.OpenURL("google.com");
+		Application.OpenURL(GameConfig.GAME_URL);
 	}
 
 	public void quitGame()
