@@ -77,8 +77,8 @@ public class BoxBase : MonoBehaviour {
     }
 
     void OnTriggerEnter2D(Collider2D coll) {
-		// Reaching Bottom1 counts as a tap at size 0, released at once, in auto play. Otherwise an untouched box here
-		// leads to game over.
+		// Reaching Bottom1 counts as a tap at size 0, released at once, in auto play. Otherwise an
+		// untouched box here leads to game over.
 		if (coll.gameObject.name.Equals ("Bottom1")) {
 			if(GameConfig.AUTO_PLAY){
 				touchedBox(0, gameController.boxsContainer.transform.position.y);
