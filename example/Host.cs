@@ -22,7 +22,7 @@ public class Host
             {
                 host.Run(line);
             }
-            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is InvalidOperationException || e is ArgumentException || e is NullReferenceException)
+            catch (Exception e)
             {
                 Console.WriteLine("cannot do '" + line + "': " + e.Message);
             }

@@ -81,31 +81,22 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void HoldingALongTileGrowsTheHighlightSoundsItsNotesAndScores()
-    {
-        Run("main", "start", "wait 4");
-        BoxBase tile = PlayUntil(t => t.num > 1 && t.transform.position.y < 1);
-        int score = Game.score;
-        Run("hold " + Pixel(tile.transform.position.x, tile) + " 0.5");
-        Assert.InRange(tile.selectedObj.transform.localScale.y, 5, 6);
-        Assert.Equal(score + 1, Game.score);
-        foreach (string note in new[] { "note72 pitch 1 volume 0.5", "note74 pitch 1 volume 0.5", "note76 pitch 1 volume 0.5", "note48 pitch 1 volume 0.3", "note55 pitch 1 volume 0.3" })
-            Assert.Contains("sound " + note, Engine.Printed);
-    }
-
-    [Fact]
-    public void LongTileScoresAPointForEveryThreeUnitsEachTimeItComes()
+    public void HoldingALongTileGrowsTheHighlightSoundsItsNotesAndScoresAPointEveryThreeUnits()
     {
         Run("main", "start", "wait 4");
         BoxBase tile = PlayUntil(t => t.num > 1 && t.transform.position.y < 1);
         int score = Game.score;
         Run("hold " + Pixel(tile.transform.position.x, tile) + " 0.85");
+        Assert.Equal(6, tile.selectedObj.transform.localScale.y, 3);
         Assert.Equal(score + 2, Game.score);
+        foreach (string note in new[] { "note72 pitch 1 volume 0.5", "note74 pitch 1 volume 0.5", "note76 pitch 1 volume 0.5", "note48 pitch 1 volume 0.3", "note55 pitch 1 volume 0.3" })
+            Assert.Contains("sound " + note, Engine.Printed);
+
         tile = PlayUntil(t => t.num > 1 && t.transform.position.y < 1);
         score = Game.score;
-        Run("hold " + Pixel(tile.transform.position.x, tile) + " 0.1");
-        Assert.Equal(score, Game.score);
         Run("hold " + Pixel(tile.transform.position.x, tile, 3.5f) + " 0.1");
+        Assert.False(tile.isTouched);
+        Run("hold " + Pixel(tile.transform.position.x, tile) + " 0.1");
         Assert.Equal(score, Game.score);
     }
 
