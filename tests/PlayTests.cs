@@ -190,7 +190,7 @@ public class PlayTests : GameTest
     }
 
     [Fact]
-    public void EachRoundIsFasterWithItsNameAndStars()
+    public void EachRoundIsFasterWithItsNameAndStarsUntilReplayStartsOver()
     {
         GameConfig.AUTO_PLAY = true;
         Run("main", "start");
@@ -200,8 +200,15 @@ public class PlayTests : GameTest
             Frames(1);
             Assert.Equal(new[] { star == 1, star == 2, star == 3 }, new[] { Game.numStar1, Game.numStar2, Game.numStar3 }.Select(s => s.activeSelf));
             Assert.Equal(GameController.DEFAULT_BOX_SPEED + star, Game.boxSpeed);
-            Assert.Contains("sound note64 pitch 1 volume 0.5", Engine.Printed.Skip(Engine.Printed.Count - 15));
+            Assert.Equal((SceneBuilder.HalfHeight, 64), (Tiles[0].transform.position.y, ((MusicNoteData)Tiles[0].listNotes[0]).id));
         }
+        GameConfig.AUTO_PLAY = false;
+        GameStatic.ins.numberRevival = 2;
+        Run("wait 8");
+        Assert.Equal((3, true), (GameStatic.getHighScoreStar(GameConfig.MAIN_GAME_ID), UI.gameResult.star3.activeSelf));
+        Run("replay", "start", "wait 4.3");
+        FailByWrongTap();
+        Assert.Equal((10f, true, false), (Game.boxSpeed, UI.gameResult.resultScreen.activeSelf, UI.gameResult.star1.activeSelf));
     }
 
     [Fact]
