@@ -43,6 +43,7 @@ namespace UnityEngine
         static readonly List<Routine> routines = new List<Routine>();
         static HashSet<(BoxCollider2D, BoxCollider2D)> contacts = new HashSet<(BoxCollider2D, BoxCollider2D)>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
+        static readonly MethodInfo memberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
         static int frame;
         static bool routinesDone;
         static double now;
@@ -72,9 +73,8 @@ namespace UnityEngine
             Printed.Clear();
             Input.touches.Clear();
             Input.keys.Clear();
-            Social.localUser = new Social.LocalUser();
             Time.timeScale = 1;
-            Time.time = Time.deltaTime = 0;
+            Time.deltaTime = 0;
             now = frame = 0;
             QuitRequested = false;
         }
@@ -95,7 +95,6 @@ namespace UnityEngine
             routinesDone = false;
             Time.deltaTime = dt * Time.timeScale;
             now += Time.deltaTime;
-            Time.time = (float)now;
             foreach (MonoBehaviour behaviour in behaviours.ToArray())
             {
                 if (!behaviour.started && IsLive(behaviour))
@@ -322,7 +321,7 @@ namespace UnityEngine
             copy.transform.localScale = original.transform.localScale;
             foreach (Component component in original.components.Where(c => c is not Transform))
             {
-                Component clone = (Component)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(component, null);
+                Component clone = (Component)memberwiseClone.Invoke(component, null);
                 if (clone is MonoBehaviour behaviour) behaviour.awoken = behaviour.started = false;
                 Attach(copy, clone);
                 copies[component] = clone;

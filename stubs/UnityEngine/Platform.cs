@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         public static float deltaTime;
         public static float timeScale = 1;
-        public static float time;
     }
 
     public enum TouchPhase
@@ -167,17 +166,14 @@ namespace UnityEngine
     {
         public class LocalUser
         {
-            public bool authenticated;
-
             public void Authenticate(Action<bool> callback)
             {
-                authenticated = true;
                 Engine.Print("signed in");
                 callback(true);
             }
         }
 
-        public static LocalUser localUser = new LocalUser();
+        public static readonly LocalUser localUser = new LocalUser();
 
         public static void ShowLeaderboardUI() => Engine.Print("leaderboard shown");
     }
