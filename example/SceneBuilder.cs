@@ -11,7 +11,7 @@ public static class SceneBuilder
     /// <summary>Half the height the camera shows once MainUI sets its size: 6.25 units across.</summary>
     public static readonly float HalfHeight = 3.125f * Screen.height / Screen.width;
 
-    public static readonly float[] LaneX = { -2.34375f, -0.78125f, 0.78125f, 2.34375f };
+    static readonly float[] LaneX = { -2.34375f, -0.78125f, 0.78125f, 2.34375f };
 
     public static void Build()
     {
@@ -55,7 +55,6 @@ public static class SceneBuilder
         ui.soundSettingText = Label("SoundSetting", menu, "Sound: On");
         ListSongController songList = Make("SongList", menu).AddComponent<ListSongController>();
         songList.songContainer = Make("Songs", songList.transform);
-        songList.songContainer.AddComponent<GridLayoutGroup>();
         songList.songPrefab = Row("SongRow", songList.transform, ui).gameObject;
         songList.songPrefab.SetActive(false);
 
@@ -94,7 +93,6 @@ public static class SceneBuilder
         store.ballsColor = Enumerable.Range(0, 10).Select(i => new Color(i / 9f, 0.5f, 1 - i / 9f)).ToArray();
         store.ballsPrice = new[] { 0, 20, 40, 60, 80, 100, 150 };
         store.ballContainer = Make("Balls", store.transform);
-        store.gridLayout = store.ballContainer.AddComponent<GridLayoutGroup>();
         store.diamondText = Label("Diamond", store.transform, "0");
         GameObject ball = Make("Ball");
         BallInfo ballInfo = ball.AddComponent<BallInfo>();
