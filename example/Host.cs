@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -100,15 +101,23 @@ public class Host
     static void Show()
     {
         foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>()) Console.WriteLine(text.gameObject.name + ": " + text.text);
-        GameController game = GameStatic.ins.gameController;
-        foreach (GameObject tile in game.boxSquarePool.listInUse.Concat(game.boxSquareLongPool.listInUse).OrderBy(t => t.transform.position.y))
+        foreach (BoxBase tile in Board())
         {
-            BoxBase box = tile.GetComponent<BoxBase>();
-            float height = box.num > 1 ? box.backObj.transform.localScale.y : tile.transform.localScale.y;
             Vector3 bottom = Camera.main.WorldToScreenPoint(tile.transform.position);
-            Vector3 top = Camera.main.WorldToScreenPoint(tile.transform.position + height * Vector3.up);
-            int lane = Array.FindIndex(game.defaulBoxPos, l => Math.Abs(l.position.x - tile.transform.position.x) < 0.01f);
-            Console.WriteLine($"tile lane {lane} x {bottom.x:0} y {bottom.y:0}..{top.y:0} {(box.isTouched ? "touched" : "untouched")}");
+            Vector3 top = Camera.main.WorldToScreenPoint(tile.transform.position + Height(tile) * Vector3.up);
+            int lane = Array.FindIndex(GameStatic.ins.gameController.defaulBoxPos, l => Math.Abs(l.position.x - tile.transform.position.x) < 0.01f);
+            Console.WriteLine($"tile lane {lane} x {bottom.x:0} y {bottom.y:0}..{top.y:0} {(tile.isTouched ? "touched" : "untouched")}");
         }
     }
+
+    /// <summary>The tiles on the board, lowest first.</summary>
+    public static List<BoxBase> Board()
+    {
+        GameController game = GameStatic.ins.gameController;
+        return game.boxSquarePool.listInUse.Concat(game.boxSquareLongPool.listInUse)
+            .OrderBy(t => t.transform.position.y).Select(t => t.GetComponent<BoxBase>()).ToList();
+    }
+
+    /// <summary>A tile's drawn height: a long tile's is its back's.</summary>
+    public static float Height(BoxBase tile) => tile.num > 1 ? tile.backObj.transform.localScale.y : tile.transform.localScale.y;
 }

@@ -50,13 +50,12 @@ public static class SceneBuilder
         ui.mainMenu = Make("MainMenu", canvas);
         Transform menu = ui.mainMenu.transform;
         Tint(Make("MenuBackground", menu).AddComponent<Image>().gameObject, true, false);
-        ui.mainSongUI = Row("MainSong", menu, ui);
+        ui.mainSongUI = Row("MainSong", menu, ui, true);
         ui.musicSettingText = Label("MusicSetting", menu, "Music: On");
         ui.soundSettingText = Label("SoundSetting", menu, "Sound: On");
         ListSongController songList = Make("SongList", menu).AddComponent<ListSongController>();
         songList.songContainer = Make("Songs", songList.transform);
-        songList.songPrefab = Row("SongRow", songList.transform, ui).gameObject;
-        songList.songPrefab.SetActive(false);
+        songList.songPrefab = Row("SongRow", songList.transform, ui, false).gameObject;
 
         Transform game = Make("GameContainer", canvas).transform;
         ui.bottomInfo = Make("BottomInfo", game, false);
@@ -206,8 +205,8 @@ public static class SceneBuilder
         return box;
     }
 
-    /// <summary>A song row: index, name, singer and three stars.</summary>
-    static SongUI Row(string name, Transform parent, MainUI ui)
+    /// <summary>A song row: index, name, singer and three stars; the list's template stays inactive.</summary>
+    static SongUI Row(string name, Transform parent, MainUI ui, bool active)
     {
         GameObject row = Make(name, parent, false);
         SongUI song = row.AddComponent<SongUI>();
@@ -216,7 +215,7 @@ public static class SceneBuilder
         song.songNameTxt = Label("Name", row.transform);
         song.singerTxt = Label("Singer", row.transform);
         song.Stars = new[] { Make("Star1", row.transform), Make("Star2", row.transform), Make("Star3", row.transform) };
-        row.SetActive(true);
+        row.SetActive(active);
         return song;
     }
 }

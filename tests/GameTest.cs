@@ -38,9 +38,7 @@ public abstract class GameTest : IDisposable
     }
 
     /// <summary>The tiles on the board, lowest first.</summary>
-    protected static List<BoxBase> Tiles =>
-        Game.boxSquarePool.listInUse.Concat(Game.boxSquareLongPool.listInUse)
-            .OrderBy(t => t.transform.position.y).Select(t => t.GetComponent<BoxBase>()).ToList();
+    protected static List<BoxBase> Tiles => Host.Board();
 
     protected static BoxBase LowestUntouched => Tiles.FirstOrDefault(t => !t.isTouched);
 

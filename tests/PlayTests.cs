@@ -6,8 +6,6 @@ using Xunit;
 
 public class PlayTests : GameTest
 {
-    static float Height(BoxBase tile) => tile.num > 1 ? tile.backObj.transform.localScale.y : tile.transform.localScale.y;
-
     static List<float> Heights => Tiles.Select(t => t.transform.position.y).ToList();
 
     void FailByWrongTap()
@@ -64,7 +62,7 @@ public class PlayTests : GameTest
             Assert.Equal(SceneBuilder.HalfHeight, rows[0].Key, 3);
             for (int i = 1; i < rows.Count; i++)
             {
-                Assert.Equal(rows[i - 1].Key + Height(rows[i - 1].First()), rows[i].Key, 3);
+                Assert.Equal(rows[i - 1].Key + Host.Height(rows[i - 1].First()), rows[i].Key, 3);
                 Assert.Empty(rows[i].Select(t => t.transform.position.x).Intersect(rows[i - 1].Select(t => t.transform.position.x)));
             }
         }
