@@ -818,8 +818,10 @@ public class GameController : MonoBehaviour
             boxSquareLongPool.backToCache(boxObj);
             countBoxPass();
         }
-        // Uses the distance between heights, and the container is always moved down, so it assumes
-        // the lowest tile is above lane 0.
+        // With no untouched tile left the board stays where it is. Otherwise it uses the distance between
+        // heights, and the container is always moved down, so it assumes the lowest tile is above lane 0.
+        if (minPosY == -1)
+            return;
         float offsetPos = Mathf.Abs(minPosY - this.defaulBoxPos[0].position.y);
         boxsContainer.transform.position = new Vector3(boxsContainer.transform.position.x, -offsetPos, boxsContainer.transform.position.z);
     }

@@ -32,8 +32,8 @@ public class StoreController : MonoBehaviour {
 			// selection must be below numBall, or Find returns null.
 			g.name="BallSelected"+i;
             BallInfo b=g.GetComponent<BallInfo>();
-            // Every ball starts LOCKED, and only the saved selection is changed afterwards.
-            b.setInfo(i,i<numBall?ballsPrice[i]:ballsPrice[ballsPrice.Length-1],ballsSprite[i%10],BallInfo.BALL_STATUS.LOCKED);
+            // A ball already bought starts UNSELECTED, the others LOCKED; the saved selection is set afterwards.
+            b.setInfo(i,i<numBall?ballsPrice[i]:ballsPrice[ballsPrice.Length-1],ballsSprite[i%10],GameStatic.isUnlockBall(i)?BallInfo.BALL_STATUS.UNSELECTED:BallInfo.BALL_STATUS.LOCKED);
 			g.transform.SetParent(ballContainer.transform);
 		}
 		GameObject ballSelected=GameObject.Find("BallSelected"+GameStatic.getBallSelected());

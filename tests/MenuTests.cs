@@ -91,8 +91,14 @@ public class MenuTests : GameTest
         int clicks = Sounded("buttonClick");
         Run("ball 1");
         Assert.Equal((clicks + 1, 30, 1), (Sounded("buttonClick"), GameStatic.getNumDiamond(), GameStatic.getBallSelected()));
-        Run("close-store");
+        Run("ball 0", "close-store");
         Assert.False(store.gameObject.activeSelf);
+
+        host = new Host();
+        Run("store");
+        balls = Enumerable.Range(0, 7).Select(i => GameObject.Find("BallSelected" + i).GetComponent<BallInfo>()).ToArray();
+        Assert.Equal(("", false), (balls[1].selectedText.text, balls[1].priceObj.activeSelf));
+        Assert.Equal(("Locked", true), (balls[2].selectedText.text, balls[2].priceObj.activeSelf));
     }
 
     [Fact]

@@ -171,6 +171,21 @@ public class PlayTests : GameTest
     }
 
     [Fact]
+    public void ReviveWithEveryTileLeftTouchedStartsTheNextRoundAtTheLanesStart()
+    {
+        Run("song 5", "start");
+        BoxBase last = PlayUntil(t => Tiles.Count(u => !u.isTouched) == 1 && t.transform.position.y < 1);
+        Tap(last);
+        TapBeside(last);
+        Frames(125);
+        Run("revive");
+        Assert.Contains("startNextRound :: 2", Engine.Printed);
+        Assert.Equal(SceneBuilder.HalfHeight, Tiles[0].transform.position.y);
+        Tap(PlayUntil(t => t.transform.position.y < 1));
+        Assert.Equal((4, GameController.GAME_STATE.PLAYING), (Game.score, Game.gameState));
+    }
+
+    [Fact]
     public void TwoRevivalsAreTheLimitThenTheResultShows()
     {
         Run("main");
