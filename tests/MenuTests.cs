@@ -10,6 +10,8 @@ public class MenuTests : GameTest
 {
     static SongUI Row(int index) => UnityEngine.Object.FindObjectsOfType<SongUI>().First(s => s.indexTxt.text == index + "");
 
+    static BallInfo[] Balls => Enumerable.Range(0, 7).Select(i => GameObject.Find("BallSelected" + i).GetComponent<BallInfo>()).ToArray();
+
     [Fact]
     public void StartUpSizesTheCameraShowsTheMenuAndPlaysMenuMusicAtTheSavedVolumes()
     {
@@ -74,7 +76,7 @@ public class MenuTests : GameTest
         GameStatic.addDiamond(50);
         Run("store");
         StoreController store = GameStatic.ins.storeController;
-        BallInfo[] balls = Enumerable.Range(0, 7).Select(i => GameObject.Find("BallSelected" + i).GetComponent<BallInfo>()).ToArray();
+        BallInfo[] balls = Balls;
         Assert.Equal(("ball3", store.ballsColor[3]), (balls[3].img.sprite.name, balls[3].img.color));
         Assert.Equal(("Selected", false), (balls[0].selectedText.text, balls[0].priceObj.activeSelf));
         Assert.Equal(("Locked", "20", true), (balls[1].selectedText.text, balls[1].priceText.text, balls[1].priceObj.activeSelf));
@@ -96,7 +98,7 @@ public class MenuTests : GameTest
 
         host = new Host();
         Run("store");
-        balls = Enumerable.Range(0, 7).Select(i => GameObject.Find("BallSelected" + i).GetComponent<BallInfo>()).ToArray();
+        balls = Balls;
         Assert.Equal(("", false), (balls[1].selectedText.text, balls[1].priceObj.activeSelf));
         Assert.Equal(("Locked", true), (balls[2].selectedText.text, balls[2].priceObj.activeSelf));
     }
