@@ -64,12 +64,11 @@ public class BoxBase : MonoBehaviour {
 
         if(isTouched) {
 			
-			// Extra-track notes use the same distance, with startTouchSizeY taken off before
-			// Mathf.Abs.
+			// Extra-track notes use the same distance, the container's move since the touch, so they
+			// play with the main notes of the same height.
 			ArrayList listNotes = getListNotesTrack2(
                 boxContainerPos 
                 - gameController.boxsContainer.transform.position.y
-                - startTouchSizeY
                 );
 			if(listNotes.Count > 0)
                 gameController.playListSound(listNotes, true);

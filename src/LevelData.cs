@@ -105,7 +105,7 @@ public class LevelData {
                 listSegments.Add (segment);
             }
 
-        } catch (IOException e) {
+        } catch (System.Exception e) {
             Debug.LogError (e.ToString ());
         }
 

@@ -29,7 +29,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void SongListHasARowForEveryListedIdWithItsChartAndSavedStars()
+    public void SongListHasARowForEveryListedIdWithItsChartAndSavedStarsEvenPastAMissingChart()
     {
         GameStatic.saveHighScoreStar("bts_dna", 2);
         host = new Host();
@@ -40,6 +40,13 @@ public class MenuTests : GameTest
         SongUI main = Row(Array.IndexOf(ListSongController.listSongIds, GameConfig.MAIN_GAME_ID) + 1);
         Assert.Equal(("Perfect", "Ed Sheeran"), (main.songNameTxt.text, main.singerTxt.text));
         Assert.DoesNotContain(Row(1).Stars, s => s.activeSelf);
+
+        string[] ids = ListSongController.listSongIds;
+        ListSongController.listSongIds = new[] { "no-such-song", "bts_dna" };
+        try { host = new Host(); }
+        finally { ListSongController.listSongIds = ids; }
+        Assert.Equal(new[] { null, "Dna" }, GameStatic.ins.songData.listSong.Select(s => s.songName));
+        Assert.Contains(Engine.Printed, line => line.StartsWith("Error: System.NullReferenceException"));
     }
 
     [Fact]
@@ -58,7 +65,7 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void ChartWithMissingKeysReadsZerosAndEmptyListsAndAMissingChartThrows()
+    public void ChartWithMissingKeysReadsZerosAndEmptyLists()
     {
         File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Level", "test_sparse.json"), "{\"track_1\":[{\"notes\":[[{\"notes\":[{}]}]]}]}");
         LevelData level = new LevelData("test_sparse");
@@ -67,7 +74,6 @@ public class MenuTests : GameTest
         Assert.Equal((0, 0f), ((int)tile["num"], (float)tile["size_y"]));
         Assert.Equal(0, ((MusicNoteData)((ArrayList)tile["notes"])[0]).id);
         Assert.Empty((ArrayList)tile["extra_notes"]);
-        Assert.Throws<NullReferenceException>(() => new LevelData("no-such-song"));
     }
 
     [Fact]

@@ -84,7 +84,7 @@ public class PlayTests : GameTest
         Run("main", "start", "wait 4");
         BoxBase tile = PlayUntil(t => t.num > 1 && t.transform.position.y < 1);
         int score = Game.score;
-        Run("hold " + Pixel(tile.transform.position.x, tile) + " 0.85");
+        Run("hold " + Pixel(tile.transform.position.x, tile, 2.5f) + " 0.4");
         Assert.Equal(6, tile.selectedObj.transform.localScale.y, 3);
         Assert.Equal(score + 2, Game.score);
         foreach (string note in new[] { "note72 pitch 1 volume 0.5", "note74 pitch 1 volume 0.5", "note76 pitch 1 volume 0.5", "note48 pitch 1 volume 0.3", "note55 pitch 1 volume 0.3" })
