@@ -85,15 +85,15 @@ public class BallInfo : MonoBehaviour {
 			GameObject go = GameObject.Find("BallSelected" + idd);
 			// Every store ball must be named "BallSelected" plus its id, or this lookup finds
 			// nothing.
-			BallInfo backInfo = go.GetComponent<BallInfo>();
+			BallInfo newInfo = go.GetComponent<BallInfo>();
 
             //check if not unlock ball yet.
             if (!GameStatic.isUnlockBall(idd))
             {
                 // The price is read from the ball found by name, not from this one.
-                if (GameStatic.getNumDiamond() >= backInfo.price)
+                if (GameStatic.getNumDiamond() >= newInfo.price)
                 {
-                    GameStatic.addDiamond(-backInfo.price);
+                    GameStatic.addDiamond(-newInfo.price);
                     GameStatic.unLockBall(idd);
 
 					//update number diamond text
@@ -115,7 +115,7 @@ public class BallInfo : MonoBehaviour {
 			GameStatic.saveBallSelected(idd);
 
             //update new status ball
-			backInfo.updateState(BALL_STATUS.SELECTED);
+			newInfo.updateState(BALL_STATUS.SELECTED);
         }
     }
 }

@@ -133,10 +133,10 @@ public class GameController : MonoBehaviour
     public GameObject buttonStart;
 
     /// <summary>
-    /// Despite the field name, the wait is 0.3 s, which matches the 0.3 s DOFade in
+    /// The wait is 0.3 s, which matches the 0.3 s DOFade in
     /// backSoundToCache so the source goes back to the pool only after the fade ends.
     /// </summary>
-    WaitForSeconds waitHalfSecond = new WaitForSeconds(0.3f);
+    WaitForSeconds waitFadeOut = new WaitForSeconds(0.3f);
 
     PoolGameObject soundsPool;
 
@@ -486,7 +486,7 @@ public class GameController : MonoBehaviour
         float timeLength = length / 1000;
         yield return new WaitForSeconds(timeLength);
         sound.DOFade(0, 0.3f).SetId(this);
-        yield return waitHalfSecond;
+        yield return waitFadeOut;
         soundsPool.backToCache(sound.gameObject);
     }
 
@@ -553,10 +553,10 @@ public class GameController : MonoBehaviour
                 box.setInfo(this, boxSquarePool);
                 if (GameConfig.DEBUG)
                 {
-                    GameObject boxNumerTxt = Instantiate(boxNumTxtPrefab) as GameObject;
-                    boxNumerTxt.transform.parent = worldCanvas.transform;
-                    box.text = boxNumerTxt.GetComponent<GUIText>();
-                    HoveringText hoveringText = boxNumerTxt.GetComponent<HoveringText>();
+                    GameObject boxNumTxt = Instantiate(boxNumTxtPrefab) as GameObject;
+                    boxNumTxt.transform.parent = worldCanvas.transform;
+                    box.text = boxNumTxt.GetComponent<GUIText>();
+                    HoveringText hoveringText = boxNumTxt.GetComponent<HoveringText>();
                     hoveringText.target = boxChosen.transform;
                 }
             }
@@ -575,10 +575,10 @@ public class GameController : MonoBehaviour
                 box.setInfo(this, boxSquareLongPool);
                 if (GameConfig.DEBUG)
                 {
-                    GameObject boxNumerTxt = Instantiate(boxNumTxtPrefab) as GameObject;
-                    boxNumerTxt.transform.parent = worldCanvas.transform;
-                    box.text = boxNumerTxt.GetComponent<GUIText>();
-                    HoveringText hoveringText = boxNumerTxt.GetComponent<HoveringText>();
+                    GameObject boxNumTxt = Instantiate(boxNumTxtPrefab) as GameObject;
+                    boxNumTxt.transform.parent = worldCanvas.transform;
+                    box.text = boxNumTxt.GetComponent<GUIText>();
+                    HoveringText hoveringText = boxNumTxt.GetComponent<HoveringText>();
                     hoveringText.target = boxChosen.transform;
                 }
             }
@@ -668,10 +668,10 @@ public class GameController : MonoBehaviour
                 {
                     for (int i = 0; i < defaulBoxPos.Length; i++)
                     {
-                        Transform trationalBox = defaulBoxPos[i];
-                        if (mousePos2D.x >= (trationalBox.position.x - 0.78f))
+                        Transform lane = defaulBoxPos[i];
+                        if (mousePos2D.x >= (lane.position.x - 0.78f))
                         {
-                            if (mousePos2D.x < (trationalBox.position.x + 0.78f))
+                            if (mousePos2D.x < (lane.position.x + 0.78f))
                             {
                                 gameState = GAME_STATE.PRE_GAME_OVER;
                                 // The fail sound plays at full volume, then the volume returns to
@@ -679,7 +679,7 @@ public class GameController : MonoBehaviour
                                 this.CurrentVol = 1f;
                                 _playSound(NOTE_SOUND_FAIL_ID, 2 * 1000);
                                 this.CurrentVol = this.Vol1;
-                                boxSelectedFail.showBoxSelectedFail(this, new Vector3(boxSelectedFail.transform.localScale.x, boxObj.transform.localScale.y, boxObj.transform.localScale.z), new Vector3(trationalBox.position.x, boxObj.transform.position.y, boxObj.transform.position.z));
+                                boxSelectedFail.showBoxSelectedFail(this, new Vector3(boxSelectedFail.transform.localScale.x, boxObj.transform.localScale.y, boxObj.transform.localScale.z), new Vector3(lane.position.x, boxObj.transform.position.y, boxObj.transform.position.z));
                                 return;
                             }
                         }
@@ -698,16 +698,16 @@ public class GameController : MonoBehaviour
                 {
                     for (int i = 0; i < defaulBoxPos.Length; i++)
                     {
-                        Transform trationalBox = defaulBoxPos[i];
-                        if (mousePos2D.x >= (trationalBox.position.x - 0.78f))
+                        Transform lane = defaulBoxPos[i];
+                        if (mousePos2D.x >= (lane.position.x - 0.78f))
                         {
-                            if (mousePos2D.x < (trationalBox.position.x + 0.78f))
+                            if (mousePos2D.x < (lane.position.x + 0.78f))
                             {
                                 gameState = GAME_STATE.PRE_GAME_OVER;
                                 this.CurrentVol = 1f;
                                 _playSound(NOTE_SOUND_FAIL_ID, 2 * 1000);
                                 this.CurrentVol = this.Vol1;
-                                boxSelectedFail.showBoxSelectedFail(this, new Vector3(boxSelectedFail.transform.localScale.x, boxBase.backObj.transform.localScale.y, boxObj.transform.localScale.z), new Vector3(trationalBox.position.x, boxObj.transform.position.y, boxObj.transform.position.z));
+                                boxSelectedFail.showBoxSelectedFail(this, new Vector3(boxSelectedFail.transform.localScale.x, boxBase.backObj.transform.localScale.y, boxObj.transform.localScale.z), new Vector3(lane.position.x, boxObj.transform.position.y, boxObj.transform.position.z));
                                 return;
                             }
                         }
@@ -918,9 +918,9 @@ public class GameController : MonoBehaviour
         }
     }
 
-    IEnumerator startDisableTimeCountDown(float ms)
+    IEnumerator startDisableTimeCountDown(float seconds)
     {
-        yield return new WaitForSeconds(ms);
+        yield return new WaitForSeconds(seconds);
         startTimeCountDown.gameObject.SetActive(false);
         numRoundText.gameObject.SetActive(false);
         GameStatic.ins.mainUI.bottomInfo.SetActive(false);

@@ -23,8 +23,8 @@ public class GameSounds : MonoBehaviour
     void Start()
     {
         ins = this;
-        setMusic(GameStatic.isMusicEnale());
-        setSound(GameStatic.isSoundEnale());
+        setMusic(GameStatic.isMusicEnable());
+        setSound(GameStatic.isSoundEnable());
         playMenuMusic();
     }
 

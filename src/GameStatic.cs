@@ -90,7 +90,7 @@ public class GameStatic : MonoBehaviour
         PlayerPrefs.SetInt("Diamond", getNumDiamond() + number);
     }
 
-    public static bool isMusicEnale()
+    public static bool isMusicEnable()
     {
         return PlayerPrefs.GetInt("Music", 1) == 1;
     }
@@ -100,7 +100,7 @@ public class GameStatic : MonoBehaviour
         PlayerPrefs.SetInt("Music", isEnable ? 1 : 0);
     }
 
-    public static bool isSoundEnale()
+    public static bool isSoundEnable()
     {
         return PlayerPrefs.GetInt("Sound", 1) == 1;
     }

@@ -199,7 +199,7 @@ public class MainUI : MonoBehaviour
     public void toggleMusicSetting()
     {
         // Flips the saved value, then the label and GameSounds follow the new value.
-        bool isEnable = !GameStatic.isMusicEnale();
+        bool isEnable = !GameStatic.isMusicEnable();
         GameStatic.saveMusicSetting(isEnable);
         musicSettingText.text = (isEnable) ? "Music: On" : "Music: Off";
         GameSounds.ins.setMusic(isEnable);
@@ -208,7 +208,7 @@ public class MainUI : MonoBehaviour
     }
     public void toggleSoundSetting()
     {
-        bool isEnable = !GameStatic.isSoundEnale();
+        bool isEnable = !GameStatic.isSoundEnable();
         GameStatic.saveSoundSetting(isEnable);
         soundSettingText.text = (isEnable) ? "Sound: On" : "Sound: Off";
         GameSounds.ins.setSound(isEnable);

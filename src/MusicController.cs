@@ -63,9 +63,9 @@ public class MusicController {
         // Each segment needs at least one group, and each group a first entry with at least one
         // note, or these indexes throw.
         ArrayList note = (ArrayList) currentNotes[currentNoteIndex];
-        Hashtable segmentInNote = (Hashtable) note[0];
-        ArrayList notesInSegment = (ArrayList) segmentInNote["notes"];
-        MusicNoteData noteData = (MusicNoteData) notesInSegment[0];
+        Hashtable noteInSegment = (Hashtable) note[0];
+        ArrayList notesInNote = (ArrayList) noteInSegment["notes"];
+        MusicNoteData noteData = (MusicNoteData) notesInNote[0];
         if(!noteData.isGenerate){
             noteData.isGenerate=true;
             this.currentNoteIndex++;
@@ -98,10 +98,10 @@ public class MusicController {
         Hashtable currentSegment = (Hashtable) this.levelData.listSegments[currentSegmentIndex];
         ArrayList currentNotes = (ArrayList) currentSegment["notes"];
         ArrayList note = (ArrayList) currentNotes[currentNoteIndex];
-        Hashtable segmentInNote = (Hashtable) note[0];
-        ArrayList notesInSegment = (ArrayList) segmentInNote["notes"];
+        Hashtable noteInSegment = (Hashtable) note[0];
+        ArrayList notesInNote = (ArrayList) noteInSegment["notes"];
         
-        MusicNoteData noteData = (MusicNoteData) notesInSegment[0];
+        MusicNoteData noteData = (MusicNoteData) notesInNote[0];
         
         // A group is released only when its first note's startTime is reached. For example, with
         // startTime 2.5, currentTime 2.4 returns null, while 2.5 returns the group and moves the

@@ -76,7 +76,7 @@ public class NumberRunning : MonoBehaviour
     public void setPrefix(string txt){
         prefix=txt;
     }
-    public void setSuffic(string txt){
+    public void setSuffix(string txt){
         suffix=txt;
 
     }

@@ -113,11 +113,11 @@ public class MenuTests : GameTest
     public void SettingsAreSavedLabelledAndSetTheVolume()
     {
         Run("music");
-        Assert.Equal((false, "Music: Off", 0f), (GameStatic.isMusicEnale(), UI.musicSettingText.text, GameSounds.ins.audioMusic.volume));
+        Assert.Equal((false, "Music: Off", 0f), (GameStatic.isMusicEnable(), UI.musicSettingText.text, GameSounds.ins.audioMusic.volume));
         Run("music");
-        Assert.Equal((true, "Music: On", 1f), (GameStatic.isMusicEnale(), UI.musicSettingText.text, GameSounds.ins.audioMusic.volume));
+        Assert.Equal((true, "Music: On", 1f), (GameStatic.isMusicEnable(), UI.musicSettingText.text, GameSounds.ins.audioMusic.volume));
         Run("sound");
-        Assert.Equal((false, "Sound: Off", 0f), (GameStatic.isSoundEnale(), UI.soundSettingText.text, GameSounds.ins.audioSound.volume));
+        Assert.Equal((false, "Sound: Off", 0f), (GameStatic.isSoundEnable(), UI.soundSettingText.text, GameSounds.ins.audioSound.volume));
     }
 
     [Fact]
