@@ -73,28 +73,27 @@ public class BallInfo : MonoBehaviour {
 	}
 
     public void selectBall() {
-        int idd = id;
         int ballSelected = GameStatic.getBallSelected();
 
 		GameSounds.ins.playButtonClick ();
 
         // Tapping the ball that is already selected only plays the click sound.
-        if (ballSelected != idd)
+        if (ballSelected != id)
         {
 			//find the ball to select.
-			GameObject go = GameObject.Find("BallSelected" + idd);
+			GameObject go = GameObject.Find("BallSelected" + id);
 			// Every store ball must be named "BallSelected" plus its id, or this lookup finds
 			// nothing.
 			BallInfo newInfo = go.GetComponent<BallInfo>();
 
             //check if not unlock ball yet.
-            if (!GameStatic.isUnlockBall(idd))
+            if (!GameStatic.isUnlockBall(id))
             {
                 // The price is read from the ball found by name, not from this one.
                 if (GameStatic.getNumDiamond() >= newInfo.price)
                 {
                     GameStatic.addDiamond(-newInfo.price);
-                    GameStatic.unLockBall(idd);
+                    GameStatic.unLockBall(id);
 
 					//update number diamond text
 					GameStatic.ins.storeController.updateDiamondNum(GameStatic.getNumDiamond());
@@ -112,7 +111,7 @@ public class BallInfo : MonoBehaviour {
 			backinfo.updateState(BALL_STATUS.UNSELECTED);
 
 			//save ball selected now.
-			GameStatic.saveBallSelected(idd);
+			GameStatic.saveBallSelected(id);
 
             //update new status ball
 			newInfo.updateState(BALL_STATUS.SELECTED);

@@ -153,9 +153,8 @@ public class BoxBase : MonoBehaviour {
             boxCollider.offset = new Vector2(0, (scaleY + 0.6f) / 2f);
         
             //add dot daskes.
-            int num = Mathf.FloorToInt(((scaleY - 1.8f) * 2) / 3f);
             // There is one dot slot per note.
-            num = listNotes.Count;
+            int num = listNotes.Count;
             if (listDot == null) {
                 listDot = new ArrayList();
                 // Slot 0 is dotObjBase itself. Clones are only made when there are more notes than
@@ -335,8 +334,7 @@ public class BoxBase : MonoBehaviour {
         }
         else {
             // For example, a hold reaching 7.5 scores 2, and one under 3 scores 0.
-            int numScore = Mathf.FloorToInt(maxSizeTouchY / 3);
-            return numScore;
+            return Mathf.FloorToInt(maxSizeTouchY / 3);
         }
     }
 
@@ -353,7 +351,7 @@ public class BoxBase : MonoBehaviour {
         if (!isTouched && gameController.isPlaying())
         {
             // The second argument is true for long boxes.
-            gameController.showPreGameOverByNoteOver(gameObject, num > 1 ? true : false);
+            gameController.showPreGameOverByNoteOver(gameObject, num > 1);
         }
 	}
 

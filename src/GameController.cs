@@ -225,7 +225,7 @@ public class GameController : MonoBehaviour
         if (gameObject == null)
         {
             gameObject = new GameObject();
-            gameObject.gameObject.AddComponent<AudioSource>();
+            gameObject.AddComponent<AudioSource>();
             gameObject.GetComponent<AudioSource>().clip = this.Instrument1;
             soundsPool.cacheNew(gameObject);
         }
@@ -483,8 +483,7 @@ public class GameController : MonoBehaviour
 
     IEnumerator backSoundToCache(AudioSource sound, float length)
     {
-        float timeLength = length / 1000;
-        yield return new WaitForSeconds(timeLength);
+        yield return new WaitForSeconds(length / 1000);
         sound.DOFade(0, 0.3f).SetId(this);
         yield return waitFadeOut;
         soundsPool.backToCache(sound.gameObject);
@@ -546,14 +545,14 @@ public class GameController : MonoBehaviour
             GameObject boxChosen = boxSquarePool.getInCache();
             if (boxChosen == null)
             {
-                boxChosen = Instantiate(boxSquarePrefab) as GameObject;
+                boxChosen = Instantiate(boxSquarePrefab);
                 boxChosen.transform.SetParent(boxsContainer.transform);
                 boxSquarePool.cacheNew(boxChosen);
                 BoxBase box = boxChosen.GetComponent<BoxBase>();
                 box.setInfo(this, boxSquarePool);
                 if (GameConfig.DEBUG)
                 {
-                    GameObject boxNumTxt = Instantiate(boxNumTxtPrefab) as GameObject;
+                    GameObject boxNumTxt = Instantiate(boxNumTxtPrefab);
                     boxNumTxt.transform.parent = worldCanvas.transform;
                     box.text = boxNumTxt.GetComponent<GUIText>();
                     HoveringText hoveringText = boxNumTxt.GetComponent<HoveringText>();
@@ -568,14 +567,14 @@ public class GameController : MonoBehaviour
 
             if (boxChosen == null)
             {
-                boxChosen = Instantiate(boxSquareLongPrefab) as GameObject;
+                boxChosen = Instantiate(boxSquareLongPrefab);
                 boxChosen.transform.SetParent(boxsContainer.transform);
                 boxSquareLongPool.cacheNew(boxChosen);
                 BoxBase box = boxChosen.GetComponent<BoxBase>();
                 box.setInfo(this, boxSquareLongPool);
                 if (GameConfig.DEBUG)
                 {
-                    GameObject boxNumTxt = Instantiate(boxNumTxtPrefab) as GameObject;
+                    GameObject boxNumTxt = Instantiate(boxNumTxtPrefab);
                     boxNumTxt.transform.parent = worldCanvas.transform;
                     box.text = boxNumTxt.GetComponent<GUIText>();
                     HoveringText hoveringText = boxNumTxt.GetComponent<HoveringText>();
@@ -892,7 +891,7 @@ public class GameController : MonoBehaviour
                 startTimeCountDown.setText("Start");
             }
         });
-        if (isNextRound == true)
+        if (isNextRound)
         {
             numRoundText.gameObject.SetActive(true);
             buttonStart.SetActive(false);

@@ -52,8 +52,7 @@ public class GameResult : MonoBehaviour {
         if (timeRemain > 0)
         {
             timeRemain = timeRemain - Time.deltaTime;
-            float value = timeRemain / totalTimeRemain;
-            timeImage.fillAmount = value;
+            timeImage.fillAmount = timeRemain / totalTimeRemain;
         }
 	}
 
@@ -73,9 +72,9 @@ public class GameResult : MonoBehaviour {
         dialogCurrentScoreText.text = "Score: " + currentScore;
         dialogHighScoreText.text = "Best: " + highScore;
 
-        dialogStar1.SetActive(numStar >= 1 ? true : false);
-        dialogStar2.SetActive(numStar >= 2 ? true : false);
-        dialogStar3.SetActive(numStar >= 3 ? true : false);
+        dialogStar1.SetActive(numStar >= 1);
+        dialogStar2.SetActive(numStar >= 2);
+        dialogStar3.SetActive(numStar >= 3);
 
         // If the countdown ends without a revival, the dialog closes and the stored result is
         // shown.
@@ -98,9 +97,9 @@ public class GameResult : MonoBehaviour {
         currentScoreText.text = currentScore + "";
         highScoreText.text = "Best " + highScore;
 
-        star1.SetActive(numStar >= 1 ? true : false);
-        star2.SetActive(numStar >= 2 ? true : false);
-        star3.SetActive(numStar >= 3 ? true : false);
+        star1.SetActive(numStar >= 1);
+        star2.SetActive(numStar >= 2);
+        star3.SetActive(numStar >= 3);
 
         resultScreen.SetActive(true);
     }
@@ -112,9 +111,9 @@ public class GameResult : MonoBehaviour {
         currentScoreText.text = currentScore + "";
         highScoreText.text = "Best " + highScore;
 
-        star1.SetActive(numStar >= 1 ? true : false);
-        star2.SetActive(numStar >= 2 ? true : false);
-        star3.SetActive(numStar >= 3 ? true : false);
+        star1.SetActive(numStar >= 1);
+        star2.SetActive(numStar >= 2);
+        star3.SetActive(numStar >= 3);
 
         resultScreen.SetActive(true);
     }

@@ -194,7 +194,7 @@ public class ListSongController : MonoBehaviour
 
             // Rows are parented in list order, so the layout matches listSong. Numbering starts at
             // 1.
-            GameObject songInst = Instantiate(songPrefab, songContainer.transform) as GameObject;
+            GameObject songInst = Instantiate(songPrefab, songContainer.transform);
             songInst.GetComponent<SongUI>().SetInfo((i + 1).ToString(), song.songName, song.singer, highScoreStar, song.id);
              // The row is activated after SetInfo, so SongUI.OnEnable reads stars for the row's
              // own songID.

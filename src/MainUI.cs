@@ -99,7 +99,7 @@ public class MainUI : MonoBehaviour
 
          // Revival is offered while numberRevival is 0 or 1. loadNewGame resets it to 0 for each
          // song.
-         if (GameStatic.ins.numberRevival < 2)
+         if (GameStatic.ins.numberRevival < GameConfig.NUMBER_REVIVAL_TIME)
          {
             
              gameResult.showRevivalDialog(song, score, GameStatic.getHighScore(songId), star);

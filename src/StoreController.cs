@@ -27,7 +27,7 @@ public class StoreController : MonoBehaviour {
 	public void loadBallInfo(){
 		// numBall is fixed at 7, so ballsPrice and ballsSprite need at least 7 entries.
 		for(int i=0;i<numBall;i++){
-			GameObject g=Instantiate(ballStorePrefab) as GameObject;
+			GameObject g=Instantiate(ballStorePrefab);
 			// The index in the name lets GameObject.Find below locate the saved ball. The saved
 			// selection must be below numBall, or Find returns null.
 			g.name="BallSelected"+i;
