@@ -89,9 +89,6 @@ public class BoxBase : MonoBehaviour {
 		} else if (coll.gameObject.name.Equals ("Top")) 
 		{
             gameController.countBoxInScreen();
-			if(canCheckSpeed){
-				
-			}
 		}
 	}
 

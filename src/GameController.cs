@@ -369,12 +369,6 @@ public class GameController : MonoBehaviour
                 }
             }
         }
-        else if (gameState == GAME_STATE.PREPARING)
-        {
-            if (Input.GetMouseButtonDown(0))
-            {
-            }
-        }
     }
 
 	/// <summary>
@@ -865,9 +859,6 @@ public class GameController : MonoBehaviour
     {
         gameState = GAME_STATE.PLAYING;
         buttonStart.SetActive(false);
-        if (!isNextRound)
-        {
-        }
         StartCoroutine(_playPreGame(isNextRound));
     }
 
