@@ -221,16 +221,16 @@ public class GameController : MonoBehaviour
     /// </summary>
     GameObject getSound()
     {
-        GameObject gameObject = soundsPool.getInCache();
-        if (gameObject == null)
+        GameObject soundObj = soundsPool.getInCache();
+        if (soundObj == null)
         {
-            gameObject = new GameObject();
-            gameObject.AddComponent<AudioSource>();
-            gameObject.GetComponent<AudioSource>().clip = this.Instrument1;
-            soundsPool.cacheNew(gameObject);
+            soundObj = new GameObject();
+            soundObj.AddComponent<AudioSource>();
+            soundObj.GetComponent<AudioSource>().clip = this.Instrument1;
+            soundsPool.cacheNew(soundObj);
         }
 
-        return gameObject;
+        return soundObj;
     }
 
     // Update is called once per frame
